@@ -52,10 +52,10 @@ public class LevelManager : MonoBehaviour
 
     public void LoadGame()
     {
-        // The random choice resolves to one of the first five ships before the game scene loads.
+        // The random choice resolves to one of the six ships before the game scene loads.
         if(GameManager.instance.selecteIndex == 6)
         {
-            GameManager.instance.selecteIndex = Random.Range(0, 5);
+            GameManager.instance.selecteIndex = Random.Range(0, 6);
         }
 
         SceneManager.LoadScene("Main Game Scene");
