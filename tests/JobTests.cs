@@ -67,6 +67,21 @@ public class JobTests
         Assert.Equal(Scenes.ShipHealth[ship], Ship().GetHealth());
     }
 
+    // 3: the random choice can turn into any of the six ships.
+    [Fact]
+    public void RandomChoiceReachesEveryShip()
+    {
+        LevelManager levelManager = UnityEngine.Object.FindObjectOfType<LevelManager>();
+        bool[] chosen = new bool[6];
+        for (int i = 0; i < 100; i++)
+        {
+            GameManager.instance.selecteIndex = 6;
+            levelManager.LoadGame();
+            chosen[GameManager.instance.selecteIndex] = true;
+        }
+        Assert.All(chosen, Assert.True);
+    }
+
     // 4
     [Fact]
     public void MoveStaysInsideTheViewLessThePaddings()
