@@ -10,13 +10,13 @@ using UnityEngine.UI;
 /// </summary>
 public static class Scenes
 {
-    public const int PlayerLayer = 6;
-    public const int PlayerShotLayer = 7;
-    public const int EnemyLayer = 8;
-    public const int EnemyShotLayer = 9;
+    private const int PlayerLayer = 6;
+    private const int PlayerShotLayer = 7;
+    private const int EnemyLayer = 8;
+    private const int EnemyShotLayer = 9;
 
     public static readonly int[] ShipHealth = { 100, 150, 80, 200, 120, 250 };
-    public static readonly int[] ShipDamage = { 20, 15, 30, 10, 25, 20 };
+    private static readonly int[] shipDamage = { 20, 15, 30, 10, 25, 20 };
     private static readonly int[] enemyHealth = { 10, 20, 20, 30, 40 };
     private static readonly int[] enemyScore = { 100, 150, 200, 250, 300 };
     private static readonly string[] clipNames = { "Shooting", "Player Hit", "Enemy Hit", "Menu Music", "Game Music", "Game Over Music", "Power Up" };
@@ -62,7 +62,7 @@ public static class Scenes
         for (int i = 0; i < 6; i++)
         {
             shots[i] = Body("Ship " + (i + 1) + " Shot", PlayerShotLayer, 0.2f, 0.5f, assets);
-            Host.Set(shots[i].AddComponent<DamageDealer>(), "damage", ShipDamage[i]);
+            Host.Set(shots[i].AddComponent<DamageDealer>(), "damage", shipDamage[i]);
             healths[i] = Make("Ship " + (i + 1) + " Template", 0, 0, assets).AddComponent<Health>();
             Host.Set(healths[i], "health", ShipHealth[i]);
         }
