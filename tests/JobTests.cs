@@ -5,6 +5,7 @@ using UnityEngine;
 using UnityEngine.InputSystem;
 using UnityEngine.SceneManagement;
 using Xunit;
+using Object = UnityEngine.Object;
 
 // The stand-in is one world.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -38,7 +39,7 @@ public class JobTests
     public void ManualOpensAndReturnsToTheMenuMusic()
     {
         GameManager gameManager = GameManager.instance;
-        UIManager uiManager = UnityEngine.Object.FindObjectOfType<UIManager>();
+        UIManager uiManager = Object.FindObjectOfType<UIManager>();
         Do("d");
         string music = Music();
         Do("click LoadManul");
@@ -71,7 +72,7 @@ public class JobTests
     [Fact]
     public void RandomChoiceReachesEveryShip()
     {
-        LevelManager levelManager = UnityEngine.Object.FindObjectOfType<LevelManager>();
+        LevelManager levelManager = Object.FindObjectOfType<LevelManager>();
         bool[] chosen = new bool[6];
         for (int i = 0; i < 100; i++)
         {
@@ -112,9 +113,9 @@ public class JobTests
     public void WavesSpawnPooledEnemiesAlongTheirPathsAndLoop()
     {
         Do("a", "a", "click LoadGame");
-        EnemySpawner spawner = UnityEngine.Object.FindObjectOfType<EnemySpawner>();
+        EnemySpawner spawner = Object.FindObjectOfType<EnemySpawner>();
         WaveConfigSO first = spawner.GetCurrentWave();
-        Pathfinder enemy = UnityEngine.Object.FindObjectOfType<Pathfinder>();
+        Pathfinder enemy = Object.FindObjectOfType<Pathfinder>();
         Assert.Same(spawner.transform, enemy.transform.parent);
         Vector3 start = enemy.transform.position;
         Assert.Equal(first.GetStartingWaypoint().position.x, start.x);
@@ -145,7 +146,7 @@ public class JobTests
     {
         Do("a", "a", "click LoadGame", "fire");
         ToColumn(4);
-        UIManager uiManager = UnityEngine.Object.FindObjectOfType<UIManager>();
+        UIManager uiManager = Object.FindObjectOfType<UIManager>();
         Until(() => uiManager.GetScore() > 0);
         Assert.Equal(1, GameManager.instance.GetKillCount());
         Assert.Contains(uiManager.GetScore(), new[] { 100, 150, 200, 250, 300 });
@@ -178,7 +179,7 @@ public class JobTests
         string frame = Host.Print();
         Assert.DoesNotContain("Shooting", frame);
         Assert.Contains("[Main Game Scene]", frame);
-        int score = UnityEngine.Object.FindObjectOfType<UIManager>().GetScore();
+        int score = Object.FindObjectOfType<UIManager>().GetScore();
         Do("wait 0.1");
         Host.Frame();
         frame = Host.Print();
@@ -196,8 +197,8 @@ public class JobTests
         Assert.Contains("slider Health Slider: 250/250\ntext Score: 000000000\nslider Ultimate Slider: 0/3\n", frame);
         Do("fire");
         ToColumn(3);
-        Until(() => UnityEngine.Object.FindObjectOfType<Ultimate>().GetUlitmateStack() == 1);
-        int score = UnityEngine.Object.FindObjectOfType<UIManager>().GetScore();
+        Until(() => Object.FindObjectOfType<Ultimate>().GetUlitmateStack() == 1);
+        int score = Object.FindObjectOfType<UIManager>().GetScore();
         Assert.Contains($"slider Health Slider: {Ship().GetHealth()}/250\ntext Score: {score:000000000}\nslider Ultimate Slider: 1/3\n", Host.Print());
     }
 
@@ -262,13 +263,13 @@ public class JobTests
     {
         Do("a", "a", "click LoadGame", "fire");
         ToColumn(3);
-        Ultimate ultimate = UnityEngine.Object.FindObjectOfType<Ultimate>();
+        Ultimate ultimate = Object.FindObjectOfType<Ultimate>();
         Until(() => ultimate.GetUlitmateStack() == 2);
         Do("r");
         Assert.Null(GameObject.Find("Ultimate Beam(Clone)"));
         Until(() => ultimate.GetUlitmateStack() == 3);
         Do("release", "wait 2");
-        UIManager uiManager = UnityEngine.Object.FindObjectOfType<UIManager>();
+        UIManager uiManager = Object.FindObjectOfType<UIManager>();
         int score = uiManager.GetScore();
         double pressed = Host.time;
         Do("r");
@@ -291,7 +292,7 @@ public class JobTests
         Die(true);
         Do("wait 2.1", "click QuitGame");
         Assert.True(Host.QuitCalled);
-        UIManager uiManager = UnityEngine.Object.FindObjectOfType<UIManager>();
+        UIManager uiManager = Object.FindObjectOfType<UIManager>();
         Assert.True(uiManager.GetScore() > 0);
         Do("click LoadGame");
         Assert.Contains("[Main Game Scene]", Host.Print());
@@ -310,7 +311,7 @@ public class JobTests
     [Fact]
     public void BackgroundScrollsAndStaysOneAcrossScenes()
     {
-        SpriteScroller background = UnityEngine.Object.FindObjectOfType<SpriteScroller>();
+        SpriteScroller background = Object.FindObjectOfType<SpriteScroller>();
         Material material = background.GetComponent<SpriteRenderer>().material;
         float offset = material.mainTextureOffset.y;
         Host.Frame();
@@ -373,7 +374,7 @@ public class JobTests
         ToColumn(4);
         if (scoreFirst)
         {
-            UIManager uiManager = UnityEngine.Object.FindObjectOfType<UIManager>();
+            UIManager uiManager = Object.FindObjectOfType<UIManager>();
             int score = uiManager.GetScore();
             Do("fire");
             Until(() => uiManager.GetScore() > score);
