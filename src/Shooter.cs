@@ -31,12 +31,17 @@ public class Shooter : MonoBehaviour
 
     bool isAlive;
 
+    float defaultProjectileSpeed;
+    float defaultFiringRate;
+
     private void Awake()
     {
         // Storage FireTransform
         projectile = GameObject.Find("Projectile");
         audioPlayer = FindObjectOfType<GameManager>();
         health = FindObjectOfType<Health>();
+        defaultProjectileSpeed = projectileSpeed;
+        defaultFiringRate = firingRate;
 
         // Create the projectile pool
         projectilePool = new GameObject[poolSize];
@@ -133,10 +138,8 @@ public class Shooter : MonoBehaviour
 
     public void SetDefault()
     {
-        // These literals match the field initialisers, not the Inspector values, so tuned values
-        // are lost after a power-up.
-        this.projectileSpeed = 10f;
-        this.firingRate = 0.2f;
+        this.projectileSpeed = defaultProjectileSpeed;
+        this.firingRate = defaultFiringRate;
 
         for (int x = 0; x < poolSize; x++)
         {

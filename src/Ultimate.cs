@@ -37,10 +37,10 @@ public class Ultimate : MonoBehaviour
         }
         killCount = gameManager.GetKillCount();
 
-        // Counts above 5 are cut down to 1, so a burst of kills grants at most one stack.
+        // Counts above 5 are cut down to 5, so a burst of kills grants one stack.
         if(gameManager.GetKillCount() > 5)
         {
-            killCount = 1;
+            killCount = 5;
         }
 
         // Each five kills give one stack and reset both counters to zero.

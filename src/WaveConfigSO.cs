@@ -27,8 +27,7 @@ public class WaveConfigSO : ScriptableObject
 
     public GameObject GetEnemyPrefab()
     {
-        // Index is drawn from 0 to 4, so the list needs at least five entries.
-        return enemyPrefabs[Random.Range(0,5)];
+        return enemyPrefabs[Random.Range(0,enemyPrefabs.Count)];
     }
 
     public Transform GetStartingWaypoint()

@@ -123,8 +123,13 @@ public class JobTests
         Assert.Equal(start.y - first.GetEnemyMoveSpeed() * Time.deltaTime, enemy.transform.position.y, 4);
         Until(() => !enemy.gameObject.activeInHierarchy);
         Assert.Equal(first.GetWaypoints().Last().position, enemy.transform.position);
-        Until(() => spawner.GetCurrentWave() != first);
-        Until(() => spawner.GetCurrentWave() == first);
+        // A wave of fewer than five prefabs goes on spawning from its own.
+        Host.Set(first, "enemyPrefabs", new List<GameObject> { first.GetEnemyPrefab() });
+        for (int i = 0; i < 4; i++)
+        {
+            Until(() => spawner.GetCurrentWave() != first);
+            Until(() => spawner.GetCurrentWave() == first);
+        }
     }
 
     // 7
@@ -257,13 +262,22 @@ public class JobTests
         Assert.Equal(100, ship.GetHealth());
     }
 
-    // 13, with r doing nothing below three stacks.
+    // 13, with two kills in one frame past five adding a stack and r doing nothing below three stacks.
     [Fact]
     public void UltimateAtThreeStacksHitsForFourSeconds()
     {
-        Do("a", "a", "click LoadGame", "fire");
-        ToColumn(3);
+        Do("a", "a", "click LoadGame");
         Ultimate ultimate = Object.FindObjectOfType<Ultimate>();
+        Until(() => Host.Live<Pathfinder>().Count() >= 2);
+        GameManager.instance.SetKillCount(4);
+        foreach (Health enemy in Host.Live<Pathfinder>().Take(2).Select(p => p.GetComponent<Health>()).ToArray())
+        {
+            enemy.TakeDamage(100);
+        }
+        Host.Frame();
+        Assert.Equal(1, ultimate.GetUlitmateStack());
+        Do("fire");
+        ToColumn(3);
         Until(() => ultimate.GetUlitmateStack() == 2);
         Do("r");
         Assert.Null(GameObject.Find("Ultimate Beam(Clone)"));
