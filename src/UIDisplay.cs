@@ -37,7 +37,7 @@ public class UIDisplay : MonoBehaviour
 
     void UIUpdate()
     {
-        ultimateSlider.value = ultimate.GetUlitmateStack();
+        ultimateSlider.value = ultimate.GetUltimateStack();
         healthSlider.value = health.GetHealth();
 
         // The score is padded to nine digits, so 1234 shows as 000001234.

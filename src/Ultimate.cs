@@ -106,7 +106,7 @@ public class Ultimate : MonoBehaviour
         return UltimateDamage;
     }
 
-    public int GetUlitmateStack()
+    public int GetUltimateStack()
     {
         return ultiStack;
     }

@@ -202,7 +202,7 @@ public class JobTests
         Assert.Contains("slider Health Slider: 250/250\ntext Score: 000000000\nslider Ultimate Slider: 0/3\n", frame);
         Do("fire");
         ToColumn(3);
-        Until(() => Object.FindObjectOfType<Ultimate>().GetUlitmateStack() == 1);
+        Until(() => Object.FindObjectOfType<Ultimate>().GetUltimateStack() == 1);
         int score = Object.FindObjectOfType<UIManager>().GetScore();
         Assert.Contains($"slider Health Slider: {Ship().GetHealth()}/250\ntext Score: {score:000000000}\nslider Ultimate Slider: 1/3\n", Host.Print());
     }
@@ -275,13 +275,13 @@ public class JobTests
             enemy.TakeDamage(100);
         }
         Host.Frame();
-        Assert.Equal(1, ultimate.GetUlitmateStack());
+        Assert.Equal(1, ultimate.GetUltimateStack());
         Do("fire");
         ToColumn(3);
-        Until(() => ultimate.GetUlitmateStack() == 2);
+        Until(() => ultimate.GetUltimateStack() == 2);
         Do("r");
         Assert.Null(GameObject.Find("Ultimate Beam(Clone)"));
-        Until(() => ultimate.GetUlitmateStack() == 3);
+        Until(() => ultimate.GetUltimateStack() == 3);
         Do("release", "wait 2");
         UIManager uiManager = Object.FindObjectOfType<UIManager>();
         int score = uiManager.GetScore();
@@ -295,7 +295,7 @@ public class JobTests
         Until(() => !beam.gameObject.activeInHierarchy);
         Assert.InRange(Host.time - pressed, 3.95, 4.05);
         // A kill in that same frame may add a stack at once.
-        Assert.InRange(ultimate.GetUlitmateStack(), 0, 1);
+        Assert.InRange(ultimate.GetUltimateStack(), 0, 1);
     }
 
     // 14
