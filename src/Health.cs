@@ -53,7 +53,7 @@ public class Health : MonoBehaviour
             // The projectile is disabled after damage is applied so it cannot hit twice.
             damageDealer.Hit();
             hitEffect.PlayHitEffect();
-            ShakeCamer();
+            ShakeCamera();
             if (isPlayer)
             {
                 gameManager.PlayerHitClip();
@@ -79,7 +79,7 @@ public class Health : MonoBehaviour
         }
     }
 
-    private void ShakeCamer()
+    private void ShakeCamera()
     {
         if (cameraShake!=null&&isPlayer)
         {
