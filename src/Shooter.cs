@@ -24,7 +24,7 @@ public class Shooter : MonoBehaviour
 
     GameObject[] projectilePool;
     int nextProjectileIndex = 0;
-    GameObject projectileGameObejct;
+    GameObject projectileGameObject;
 
     GameManager audioPlayer;
     Health health;
@@ -81,26 +81,26 @@ public class Shooter : MonoBehaviour
         while (isFiring && health.IsAlive())
         {
             // Get the next projectile from the pool
-            projectileGameObejct = projectilePool[nextProjectileIndex];
+            projectileGameObject = projectilePool[nextProjectileIndex];
 
             // Update the nextProjectileIndex to the next index in the pool
             nextProjectileIndex = (nextProjectileIndex + 1) % poolSize;
 
             // Activate the projectile
-            projectileGameObejct.SetActive(true);
+            projectileGameObject.SetActive(true);
 
             // Set the position of the projectile
-            projectileGameObejct.transform.position = transform.position;
+            projectileGameObject.transform.position = transform.position;
 
             // Give the projectile a velocity
-            Rigidbody2D projectileRigidbody = projectileGameObejct.GetComponent<Rigidbody2D>();
+            Rigidbody2D projectileRigidbody = projectileGameObject.GetComponent<Rigidbody2D>();
             if (projectileRigidbody != null)
             {
                 projectileRigidbody.velocity = transform.up * projectileSpeed;
             }
 
             // Deactivate the projectile after its lifetime has expired
-            StartCoroutine(DeactivateAfterDelay(projectileGameObejct, projectileLifetTime));
+            StartCoroutine(DeactivateAfterDelay(projectileGameObject, projectileLifetTime));
 
             // sound
             audioPlayer.PlayShootingClip();
@@ -124,13 +124,13 @@ public class Shooter : MonoBehaviour
     /// Speed and rate take effect from the next shot, because each loop pass reads the fields
     /// again.
     /// </summary>
-    public void SetPowerup(float projectileSpeed, float firingRate, Sprite projecttilePowerUp,Vector3 powerUpScale)
+    public void SetPowerup(float projectileSpeed, float firingRate, Sprite projectilePowerUp,Vector3 powerUpScale)
     {
         this.projectileSpeed = projectileSpeed;
         this.firingRate = firingRate;
         for (int x = 0; x < poolSize; x++)
         {
-            projectilePool[x].GetComponent<SpriteRenderer>().sprite = projecttilePowerUp;
+            projectilePool[x].GetComponent<SpriteRenderer>().sprite = projectilePowerUp;
             projectilePool[x].transform.localScale = powerUpScale;
         }
 
